@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class MenuScreen : DisplayScreen
+{
+	public MenuScreen(DisplayScreenId id, GameObject target): base(id, target)
+	{
+	}
+}

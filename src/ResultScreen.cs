@@ -1,0 +1,5 @@
+public class ResultScreen : DisplayScreen
+{
+	public ResultScreen(DisplayScreenId id, UnityEngine.GameObject target) : base(id, target)
+	{ }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public enum LengthUnit
+{
+    UNKNOWN,
+    METRIC,
+    IMPERIAL
+}
+
+public class Utilities
+{
+}
