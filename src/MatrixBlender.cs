@@ -32,7 +32,9 @@ public class MatrixBlender : MonoBehaviour
 		public Matrix4x4 Step()
 		{
 			elapsed += Time.deltaTime;
-			float t = elapsed >= duration ? 1f : elapsed / duration;
+			if (Finished)
+				return to;
+			float t = elapsed / duration;
 			Matrix4x4 matrix = new Matrix4x4();
 			for (int row = 0; row < 4; row++)
 			{
