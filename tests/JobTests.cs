@@ -112,17 +112,16 @@ public class JobTests : SceneTest
 		Assert.Equal(DisplayScreenId.SagS, model.ActiveScreen.Id);
 		Enter("0.02");
 		Assert.Equal(DisplayScreenId.SagM, model.ActiveScreen.Id);
+		Assert.Equal(0.02, model.sagSInputScreen.DistanceMm);
 		Assert.True(Shown("sagCompensationIcons1") && Shown("sagCompensationIcons2"));
 
 		Tap("StartSagInfo");
 		Assert.Equal(DisplayScreenId.SagInfo, model.ActiveScreen.Id);
 		Tap("NumpadButtonOnePressed");
 		Assert.Equal(DisplayScreenId.SagM, model.ActiveScreen.Id);
-		Enter("0");
-		Assert.Equal(DisplayScreenId.Review, model.ActiveScreen.Id);
-		Assert.Equal(0.02, model.sagSInputScreen.DistanceMm);
 
 		Tap("SettingsMenuOnClick", "AutoSagCheckboxClicked", "CloseSettings");
+		Assert.Equal(DisplayScreenId.Review, model.ActiveScreen.Id);
 		Assert.False(Shown("sagButton"));
 		Assert.True(Shown("sagCompensationIcons1"));
 		Assert.Equal(0, model.sagSInputScreen.DistanceMm);
