@@ -58,10 +58,11 @@ namespace UnityEngine
 		/// </summary>
 		public Vector3 WorldToScreenPoint(Vector3 position)
 		{
-			N.Vector4 clip = new Matrix4x4(projectionMatrix.value * worldToCameraMatrix.value).Apply(position);
+			Matrix4x4 view = worldToCameraMatrix;
+			N.Vector4 clip = new Matrix4x4(projectionMatrix.value * view.value).Apply(position);
 			float x = rect.x + rect.width * (clip.X / clip.W + 1) / 2;
 			float y = rect.y + rect.height * (clip.Y / clip.W + 1) / 2;
-			return new Vector3(x * Screen.width, y * Screen.height, -worldToCameraMatrix.Apply(position).Z);
+			return new Vector3(x * Screen.width, y * Screen.height, -view.Apply(position).Z);
 		}
 
 		private Matrix4x4 Perspective()
