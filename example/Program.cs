@@ -1,10 +1,10 @@
 /*
  * The start: does the engine's part for the app, as Unity would. It builds the app's scene, fills
  * the scripts' public fields, loads it and plays its frames. Then it reads standard input a line at a
- * time: a line that names a function of Main is a tap on the button that calls it, and "type TEXT"
- * types TEXT on the on-screen keyboard and presses done. After each line it plays five seconds of
- * frames and prints the screen. Settings stay in PlayerPrefs.txt and the pictures in the album's
- * folder, both in the working directory.
+ * time: a line that names a function of Main is a tap on the button that calls it, if the app shows
+ * that button, and "type TEXT" types TEXT on the on-screen keyboard and presses done. After each
+ * line it plays five seconds of frames and prints the screen. Settings stay in PlayerPrefs.txt and
+ * the pictures in the album's folder, both in the working directory.
  */
 using System;
 using System.Collections.Generic;
@@ -40,6 +40,19 @@ public class Scene
 		"S2MhorLine", "S2MvertLineLeft", "S2MvertLineRight", "C2MhorLine", "C2MvertLineRight", "M2FhorLine",
 		"adjustMotorFront", "adjustMotorRear", "adjustMotorRepeat", "resultBackground", "dialInputSbackground",
 		"dialInputMbackground" };
+
+	// The functions whose buttons the app shows and hides itself: a tap reaches Main only while one is shown.
+	private static readonly Dictionary<string, Func<Main, bool>> Buttons = new Dictionary<string, Func<Main, bool>>
+	{
+		{ "NumpadButtonDonePressed", m => m.checkmarkButton.activeSelf },
+		{ "NumpadButtonPosNegPressed", m => !m.numpadPosNegDisabled.activeSelf },
+		{ "SettingsMenuOnClick", m => m.settingsButton.activeSelf },
+		{ "StartDialReadingButtonOnClick", m => m.startDialReadingButton.activeSelf || m.adjustMotorRestartDialButton.activeSelf },
+		{ "StartSagScreen", m => m.sagButton.activeSelf },
+		{ "StartSagInfo", m => m.sagInfoButton.activeSelf },
+		{ "ReturnToReview", m => m.returnToReviewButton.activeSelf },
+		{ "ShimsButtonPressed", m => m.whiteShimsButton.activeSelf || m.yellowShimsButton.activeSelf },
+	};
 
 	public readonly Dictionary<string, GameObject> objects = new Dictionary<string, GameObject>();
 	public readonly GameObject mainCamera = new GameObject("Main Camera");
@@ -136,15 +149,18 @@ public class Scene
 	}
 
 	/// <summary>
-	/// A tap on the button that calls the named function of Main, or "type TEXT" on the keyboard.
+	/// A tap on the button that calls the named function of Main, if it is shown, or "type TEXT" on the keyboard.
 	/// </summary>
 	public void Send(string line)
 	{
+		Func<Main, bool> shown;
 		if (line.StartsWith("type ") && TouchScreenKeyboard.opened != null)
 		{
 			TouchScreenKeyboard.opened.text = line.Substring(5);
 			TouchScreenKeyboard.opened.done = true;
 		}
+		else if (Buttons.TryGetValue(line, out shown) && !shown(main))
+			Console.WriteLine("not shown: " + line);
 		else if (typeof(Main).GetMethod(line, Type.EmptyTypes) != null)
 			mainCamera.SendMessage(line);
 		else

@@ -189,7 +189,7 @@ public class JobTests : SceneTest
 		Assert.Equal(name, Text("filenameLabel"));
 		Assert.True(File.Exists(Path.Combine("Evnelio", name)));
 
-		Tap("SettingsMenuOnClick", "AutosaveClicked", "CloseSettings", "ReturnToReview");
+		Tap("SettingsMenuOnClick", "AutosaveClicked", "CloseSettings", "ShimsButtonPressed", "AdjustMotorButton", "NumpadButtonDonePressed", "ReturnToReview");
 		ReadDials("0.2", "0.1", "0", "0.05");
 		Assert.Null(Text("filenameLabel"));
 		Assert.Single(Directory.GetFiles("Evnelio"));

@@ -92,13 +92,16 @@ public class RuleTests : SceneTest
 	}
 
 	[Theory]
-	[InlineData("9", false)]
-	[InlineData("10", true)]
-	[InlineData("10C", false)]
-	[InlineData("-", false)]
-	public void OkIsOfferedForAValueInRange(string keys, bool offered)
+	[InlineData(null, "9", false)]
+	[InlineData(null, "10", true)]
+	[InlineData(null, "10C", false)]
+	[InlineData("800", "-", false)]
+	public void OkIsOfferedForAValueInRange(string s2m, string keys, bool offered)
 	{
 		Tap("LengthUnitMMFirstTime", "StartMeasurementOnClick");
+		// +/- is covered on S2M, so a lone "-" is typed on C2M.
+		if (s2m != null)
+			Enter(s2m);
 		Keys(keys);
 		Assert.Equal(offered, Shown("checkmarkButton"));
 	}
