@@ -1448,16 +1448,18 @@ public class Main : MonoBehaviour, MainController
     {
         NGUITools.SetActive(shimsPanel, true);
 
-        // Default tolerance in Metric System
+        // Default tolerances in Metric System
         double toleranceOffset = Model.TOLERANCE_OFFSET_METRIC;
+        double toleranceAngle = Model.TOLERANCE_ANGLE_METRIC;
 
-        // If Imperial is selected (incorrectly) set tolerance accordingly
+        // If Imperial is selected (incorrectly) set tolerances accordingly
         if (model.DisplayLenghtUnit == LengthUnit.IMPERIAL)
         {
             toleranceOffset = Model.TOLERANCE_OFFSET_IMPERIAL;
+            toleranceAngle = Model.TOLERANCE_ANGLE_IMPERIAL;
         }
         bool activateCheckmark;
-        activateCheckmark = Mathf.Abs((float)calculationResult.VerticalAngleError) < toleranceOffset && Mathf.Abs((float)calculationResult.VerticalOffsetError) < toleranceOffset;
+        activateCheckmark = Mathf.Abs((float)calculationResult.VerticalAngleError) < toleranceAngle && Mathf.Abs((float)calculationResult.VerticalOffsetError) < toleranceOffset;
         NGUITools.SetActive(shimsCheckmarkCenter, activateCheckmark);
 
         // reset arrows

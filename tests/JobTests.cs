@@ -206,6 +206,11 @@ public class JobTests : SceneTest
 		Assert.Equal("0.10", Text("shimsFrontLabel"));
 		Assert.Equal("0.15", Text("shimsRearLabel"));
 		Assert.True(Shown("shimsArrowFrontRemoveSmall") && Shown("shimsArrowRearRemoveSmall") && Shown("shimsCheckmarkCenter"));
+
+		// A vertical angle of 0.09 is past its tolerance, though within the offset's.
+		ShowResult(100, 100, 100, 100, 0, 0, 0.05, 0.04);
+		Tap("ShimsButtonPressed");
+		Assert.True(Shown("shimsArrowFrontRemove") && !Shown("shimsCheckmarkCenter"));
 	}
 
 	[Fact]
