@@ -7,6 +7,7 @@
  * stays in millimetres; the format methods convert only for display. Calculate gathers the stored
  * values into a CalculationInput for the result screens.
  */
+using System.Globalization;
 using UnityEngine;
 
 public class Model : MonoBehaviour {
@@ -512,7 +513,7 @@ public class Model : MonoBehaviour {
     // gives "10" and 300 gives "11.81".
     if (displayLenghtUnit == LengthUnit.IMPERIAL) {
       input = input / CONVERSION_INCH_TO_MM;
-      string formattedDistance = input.ToString(TWO_DECIMALS_NUMBER_FORMAT);
+      string formattedDistance = input.ToString(TWO_DECIMALS_NUMBER_FORMAT, CultureInfo.InvariantCulture);
       string trailingZeros = ".00";
       if (formattedDistance.EndsWith(trailingZeros)) {
         formattedDistance = formattedDistance.Substring(0, formattedDistance.Length - trailingZeros.Length);
@@ -522,7 +523,7 @@ public class Model : MonoBehaviour {
     
     // Metric and UNKNOWN show whole millimetres. Convert.ToInt32 rounds halves to even, so 12.5
     // gives "12".
-    return System.Convert.ToInt32(input).ToString(ZERO_DECIMALS_NUMBER_FORMAT);
+    return System.Convert.ToInt32(input).ToString(ZERO_DECIMALS_NUMBER_FORMAT, CultureInfo.InvariantCulture);
   }
 
   private string ConditionalFormatOffset(DialInputScreen screen) {
@@ -538,10 +539,10 @@ public class Model : MonoBehaviour {
     case LengthUnit.IMPERIAL:
       // Millimetres become whole mils: 0.0508 mm is 2 mils, shown as "2".
       input = input / CONVERSION_MILS_TO_MM;
-      return System.Convert.ToInt32(input).ToString(ZERO_DECIMALS_NUMBER_FORMAT);
+      return System.Convert.ToInt32(input).ToString(ZERO_DECIMALS_NUMBER_FORMAT, CultureInfo.InvariantCulture);
     
     case LengthUnit.METRIC:
-      return input.ToString(TWO_DECIMALS_NUMBER_FORMAT);
+      return input.ToString(TWO_DECIMALS_NUMBER_FORMAT, CultureInfo.InvariantCulture);
     }
     
     return null;
@@ -553,10 +554,10 @@ public class Model : MonoBehaviour {
     float roundedShims = Mathf.Abs(getRoundedShimsNumber(input));
     switch (displayLenghtUnit) {
     case LengthUnit.IMPERIAL:
-      return System.Convert.ToInt32(roundedShims).ToString(ZERO_DECIMALS_NUMBER_FORMAT);
+      return System.Convert.ToInt32(roundedShims).ToString(ZERO_DECIMALS_NUMBER_FORMAT, CultureInfo.InvariantCulture);
       
     case LengthUnit.METRIC:
-      return roundedShims.ToString(TWO_DECIMALS_NUMBER_FORMAT);
+      return roundedShims.ToString(TWO_DECIMALS_NUMBER_FORMAT, CultureInfo.InvariantCulture);
     }
     
     return null;
@@ -583,11 +584,11 @@ public class Model : MonoBehaviour {
   public string formatAngle(double input) {
     switch (displayLenghtUnit) {
     case LengthUnit.METRIC:
-      return input.ToString(TWO_DECIMALS_NUMBER_FORMAT);
+      return input.ToString(TWO_DECIMALS_NUMBER_FORMAT, CultureInfo.InvariantCulture);
       
     case LengthUnit.IMPERIAL:
       // Imperial angles show ten times the value with one decimal, so 0.83 shows as "8.3".
-      return (input * 10).ToString(ONE_DECIMAL_NUMBER_FORMAT);
+      return (input * 10).ToString(ONE_DECIMAL_NUMBER_FORMAT, CultureInfo.InvariantCulture);
     }
     
     return null;
@@ -674,7 +675,7 @@ public class Model : MonoBehaviour {
     // mils becomes 0.127 mm. Text that fails to parse, such as null or "-", is logged and leaves
     // DistanceMm as it was.
     try {
-      translatedValue = double.Parse(targetString);
+      translatedValue = double.Parse(targetString, CultureInfo.InvariantCulture);
       if (displayLenghtUnit == LengthUnit.IMPERIAL) {
         translatedValue *= CONVERSION_INCH_TO_MM;
         if (inputScreen.DisplayMils()) {

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -126,6 +127,21 @@ public class RuleTests : SceneTest
 		Assert.Equal("0.13 mm", Text("numberDisplayLabel"));
 		Assert.Equal("0.83", model.formatAngle(0.83));
 		Assert.Equal("13", model.formatDistance(12.5001));
+
+		// A locale that writes a decimal comma changes neither the keypad's point nor the values.
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			Tap("LengthUnitINCH", "LengthUnitMM");
+			Assert.Equal("0.13 mm", Text("numberDisplayLabel"));
+			Keys("2");
+			Assert.Equal(0.132, model.dialsInputSHorizontalScreen.DistanceMm, 9);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	[Fact]
