@@ -895,9 +895,8 @@ public class Main : MonoBehaviour, MainController
         // wait until the camera has arrived at the next screen. the positions are now very close
         while(getProximityRatio()>0.05)
             yield return 1;
-        DisplayScreenId currentScreen = model.ActiveScreen.Id;
 
-        if (currentScreen == DisplayScreenId.S2M)
+        if (model.ActiveScreen.Id == DisplayScreenId.S2M)
         {
             float panDuration = 0.8f;
             // display active input screen
@@ -962,8 +961,7 @@ public class Main : MonoBehaviour, MainController
     
     private IEnumerator RotateShaftToPosition(int targetPosition)
     {
-        int clockPosition = model.ClockPosition;
-        float rotation = (float)targetPosition-(float)clockPosition;
+        float rotation = targetPosition-model.ClockPosition;
         float duration = Mathf.Abs(rotation)/180.0f;
         float accumulatedRotation = 0;
         float stepRotation = 0;
@@ -1267,8 +1265,7 @@ public class Main : MonoBehaviour, MainController
     
     public void AutosaveClicked()
     {
-        bool isChecked = !model.Autosave;
-        model.Autosave = isChecked;
+        model.Autosave = !model.Autosave;
         UpdateSettingsDrawer();
     }
 
@@ -1458,8 +1455,7 @@ public class Main : MonoBehaviour, MainController
             toleranceOffset = Model.TOLERANCE_OFFSET_IMPERIAL;
             toleranceAngle = Model.TOLERANCE_ANGLE_IMPERIAL;
         }
-        bool activateCheckmark;
-        activateCheckmark = Mathf.Abs((float)calculationResult.VerticalAngleError) < toleranceAngle && Mathf.Abs((float)calculationResult.VerticalOffsetError) < toleranceOffset;
+        bool activateCheckmark = Mathf.Abs((float)calculationResult.VerticalAngleError) < toleranceAngle && Mathf.Abs((float)calculationResult.VerticalOffsetError) < toleranceOffset;
         NGUITools.SetActive(shimsCheckmarkCenter, activateCheckmark);
 
         // reset arrows

@@ -269,8 +269,6 @@ public class Model : MonoBehaviour {
   }
   
   public CalculationResult Calculate() {
-    bool doAutoSag = autoSag;
-
     CalculationInput input = new CalculationInput();
     input.S2M = distanceS2MScreen.DistanceMm;
     input.C2M = distanceC2MScreen.DistanceMm;
@@ -279,7 +277,7 @@ public class Model : MonoBehaviour {
     
     // With auto sag the typed sag readings are ignored, and SagM and SagS both get the same
     // AutoSagValue, which is read after the four distances are assigned.
-    if (doAutoSag) {
+    if (autoSag) {
       input.SagM = input.AutoSagValue();
       input.SagS = input.AutoSagValue();
     } else {

@@ -30,9 +30,7 @@ public class PersistentUserPreferences {
   }
 
   public static void setLengthUnit(LengthUnit lengthUnit) {
-    int lengthUnitInt = (int) lengthUnit;
-    
-    PlayerPrefs.SetInt(KEY_LENGTH_UNIT, lengthUnitInt);
+    PlayerPrefs.SetInt(KEY_LENGTH_UNIT, (int) lengthUnit);
     PlayerPrefs.Save();
   }
 
