@@ -147,58 +147,58 @@ public class CalculationInput
 	/// </summary>
 	private double DoubleAutoSagValue()
 	{
-		double tempValue = s2m;
+		double distance = s2m;
 		
 		// Negative distances are mirrored, so -150 and 150 both give 0.070.
-		if (tempValue < 0)
-			tempValue = -tempValue;
+		if (distance < 0)
+			distance = -distance;
 			
 		// Ranges are half-open, so a breakpoint uses the upper segment; e.g. 70 gives 0.015. A NaN
 		// fails every comparison and falls through to 0.170.
-		if (tempValue < 50)
+		if (distance < 50)
 			return 0;
-		else if (tempValue >= 50 && tempValue < 60)
+		else if (distance >= 50 && distance < 60)
 			return 0.010;
-		else if (tempValue >= 60 && tempValue < 70)
-			return linearInterpolation(tempValue,60.0,70.0,0.010,0.015);
-		else if (tempValue >= 70 && tempValue < 80)
-			return linearInterpolation(tempValue,70,80,0.015,0.020);
-		else if (tempValue >= 80 && tempValue < 90)
-			return linearInterpolation(tempValue,80,90,0.020,0.025);
-		else if (tempValue >= 90 && tempValue < 100)
-			return linearInterpolation(tempValue,90,100,0.025,0.030);
-		else if (tempValue >= 100 && tempValue < 110)
-			return linearInterpolation(tempValue,100,110,0.030,0.035);
-		else if (tempValue >= 110 && tempValue < 120)
-			return linearInterpolation(tempValue,110,120,0.035,0.040);
-		else if (tempValue >= 120 && tempValue < 130)
-			return linearInterpolation(tempValue,120,130,0.040,0.050);
-		else if (tempValue >= 130 && tempValue < 140)
-			return linearInterpolation(tempValue,130,140,0.050,0.060);
-		else if (tempValue >= 140 && tempValue < 150)
-			return linearInterpolation(tempValue,140,150,0.060,0.070);
-		else if (tempValue >= 150 && tempValue < 160)
-			return linearInterpolation(tempValue,150,160,0.070,0.080);
-		else if (tempValue >= 160 && tempValue < 170)
-			return linearInterpolation(tempValue,160,170,0.080,0.090);
-		else if (tempValue >= 170 && tempValue < 180)
-			return linearInterpolation(tempValue,170,180,0.090,0.100);
-		else if (tempValue >= 180 && tempValue < 185)
-			return linearInterpolation(tempValue,180,185,0.100,0.105);
-		else if (tempValue >= 185 && tempValue < 190)
-			return linearInterpolation(tempValue,185,190,0.105,0.115);
-		else if (tempValue >= 190 && tempValue < 195)
-			return linearInterpolation(tempValue,190,195,0.115,0.120);
-		else if (tempValue >= 195 && tempValue < 200)
-			return linearInterpolation(tempValue,195,200,0.120,0.130);
-		else if (tempValue >= 200 && tempValue < 205)
-			return linearInterpolation(tempValue,200,205,0.130,0.140);
-		else if (tempValue >= 205 && tempValue < 210)
-			return linearInterpolation(tempValue,205,210,0.140,0.150);
-		else if (tempValue >= 210 && tempValue < 215)
-			return linearInterpolation(tempValue,210,215,0.150,0.160);
-		else if (tempValue >= 215 && tempValue < 220)
-			return linearInterpolation(tempValue,215,220,0.160,0.170);
+		else if (distance >= 60 && distance < 70)
+			return linearInterpolation(distance,60.0,70.0,0.010,0.015);
+		else if (distance >= 70 && distance < 80)
+			return linearInterpolation(distance,70,80,0.015,0.020);
+		else if (distance >= 80 && distance < 90)
+			return linearInterpolation(distance,80,90,0.020,0.025);
+		else if (distance >= 90 && distance < 100)
+			return linearInterpolation(distance,90,100,0.025,0.030);
+		else if (distance >= 100 && distance < 110)
+			return linearInterpolation(distance,100,110,0.030,0.035);
+		else if (distance >= 110 && distance < 120)
+			return linearInterpolation(distance,110,120,0.035,0.040);
+		else if (distance >= 120 && distance < 130)
+			return linearInterpolation(distance,120,130,0.040,0.050);
+		else if (distance >= 130 && distance < 140)
+			return linearInterpolation(distance,130,140,0.050,0.060);
+		else if (distance >= 140 && distance < 150)
+			return linearInterpolation(distance,140,150,0.060,0.070);
+		else if (distance >= 150 && distance < 160)
+			return linearInterpolation(distance,150,160,0.070,0.080);
+		else if (distance >= 160 && distance < 170)
+			return linearInterpolation(distance,160,170,0.080,0.090);
+		else if (distance >= 170 && distance < 180)
+			return linearInterpolation(distance,170,180,0.090,0.100);
+		else if (distance >= 180 && distance < 185)
+			return linearInterpolation(distance,180,185,0.100,0.105);
+		else if (distance >= 185 && distance < 190)
+			return linearInterpolation(distance,185,190,0.105,0.115);
+		else if (distance >= 190 && distance < 195)
+			return linearInterpolation(distance,190,195,0.115,0.120);
+		else if (distance >= 195 && distance < 200)
+			return linearInterpolation(distance,195,200,0.120,0.130);
+		else if (distance >= 200 && distance < 205)
+			return linearInterpolation(distance,200,205,0.130,0.140);
+		else if (distance >= 205 && distance < 210)
+			return linearInterpolation(distance,205,210,0.140,0.150);
+		else if (distance >= 210 && distance < 215)
+			return linearInterpolation(distance,210,215,0.150,0.160);
+		else if (distance >= 215 && distance < 220)
+			return linearInterpolation(distance,215,220,0.160,0.170);
 		else
 			return 0.170;
 	}

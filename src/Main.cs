@@ -1340,7 +1340,7 @@ public class Main : MonoBehaviour, MainController
 
     private void ToggleSettingsDrawer(bool willAppear)
     {
-        float appearTime = 0.25f;
+        float offscreenMargin = 0.25f;
 
         float x;
         if(willAppear)
@@ -1353,7 +1353,7 @@ public class Main : MonoBehaviour, MainController
             x = (settingsDrawerWidth + 10) * 0.002778f * 0.5f;
         }
         else
-            x = -(screenRatio + appearTime); // start offscreen
+            x = -(screenRatio + offscreenMargin); // start offscreen
 
         Debug.Log("pos: " + x);
 

@@ -9,9 +9,9 @@ public class SkyboxAdjuster : MonoBehaviour {
 		Camera cam = Camera.main;
 		if (cam != null)
 		{
-			float colorsFloat = 255f;
-			int colors = 209;
-			Color c = new Color(colors/colorsFloat, colors/colorsFloat, colors/colorsFloat);
+			float maxColorValue = 255f;
+			int grey = 209;
+			Color c = new Color(grey/maxColorValue, grey/maxColorValue, grey/maxColorValue);
 			cam.backgroundColor = c;
 		}
 	}
