@@ -655,7 +655,7 @@ public class Model : MonoBehaviour {
     default:
       // A leading "0" or "-0" is replaced: "0" then 7 gives "7", and "-0" then 7 gives "-7".
       // Appending stops once the stored value reaches MaxValue or the text is 8 characters long.
-      if (targetString == null || targetString.Equals("0")) {
+      if (targetString == null || targetString.Equals(ZERO_STRING)) {
         targetString = numpadButtonDisplay(buttonPressed);
       } else if (targetString != null && targetString.Equals("-0")) {
         targetString = "-" + numpadButtonDisplay(buttonPressed);
