@@ -1335,7 +1335,7 @@ public class Main : MonoBehaviour, MainController
         StartCoroutine(ToggleSettingsButton(isOpen));
 
         // Bugfix for menu settings darkmask off by one pixels on 720x480 screens
-        settingsDarkMask.GetComponent<UIWidget>().width = Convert.ToInt32(Mathf.Ceil(screenRatio * defaultScreenHeight)) + extraWidth; ;
+        settingsDarkMask.GetComponent<UIWidget>().width = Convert.ToInt32(Mathf.Ceil(screenRatio * defaultScreenHeight)) + extraWidth;
     }
 
     private void ToggleSettingsDrawer(bool willAppear)
